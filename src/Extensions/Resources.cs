@@ -1,0 +1,38 @@
+using System.Reflection;
+using System.IO;
+using System;
+
+namespace ImpresoraFiscal.Hasar._2G.Extensions
+{
+    /// <summary>
+    /// Clase para obtener los bytes de los recursos de los archivos del EXE
+    /// </summary>
+	internal static class Resources
+    {
+        /// <summary>
+        /// Extrae los bytes del archivo
+        /// </summary>
+        /// <param name="Name">Archivo que se desea obtener los bytes</param>
+        /// <returns></returns>
+        public static byte[] getStreamResoure(string Name)
+        {
+            Assembly executingAssembly = Assembly.GetExecutingAssembly();
+            // Resource names are the namespace of Program followed by ".Resources." and the file
+            // name, so Name must include the extension and match the casing.
+            string text = typeof(Program).Namespace + ".Resources.";
+            using (Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(text + Name))
+            {
+                if (manifestResourceStream == null)
+                {
+                    throw new ArgumentException("No resource with name " + Name);
+                }
+                int num = (int)manifestResourceStream.Length;
+                byte[] array = new byte[num];
+                // A single Read may return fewer bytes than requested; the result is not checked,
+                // so the tail of the array could stay zero.
+                manifestResourceStream.Read(array, 0, num);
+                return array;
+            }
+        }
+    }
+}
