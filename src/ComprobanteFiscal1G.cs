@@ -25,6 +25,21 @@ namespace ImpresoraFiscal.Hasar._2G
         private TiposComprobante _tipoComprobante2G = TiposComprobante.Ninguno;
 
         /// <summary>
+        /// Spool file, read as code page 437.
+        /// </summary>
+        public ComprobanteFiscal1G(FileInfo Archivo) : this(Archivo, () => File.ReadAllLines(Archivo.FullName, Encoding.GetEncoding(437)))
+        {
+        }
+
+        /// <summary>
+        /// Spool held in memory (an embedded resource), code page 437; with no file, a reprint
+        /// line has no record to look up.
+        /// </summary>
+        public ComprobanteFiscal1G(byte[] Contenido) : this(null, () => Encoding.GetEncoding(437).GetString(Contenido).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+        {
+        }
+
+        /// <summary>
         /// Constructor de la clase
         /// </summary>
         /// <param name="Archivo">Archivo fiscal del que se leeran las lineas de comprobantes fiscales.</param>
@@ -353,6 +368,7 @@ namespace ImpresoraFiscal.Hasar._2G
                             // description padded to 25, amount right-aligned in 10, e.g.
                             // "Efectivo" then "  1,234.50".
                             comprobanteFiscal2G.Pies.Add(lineaFiscal.Campos[1].PadRight(25) + Helper.Convertir(lineaFiscal.Campos[2]).ToString("#,##0.00").PadLeft(10), numFormaPago, -1);
+                            numFormaPago++;
                         }
                         else
                         {
@@ -387,8 +403,9 @@ namespace ImpresoraFiscal.Hasar._2G
                         {
                             comprobanteFiscal2G.FormasDePago.Add(lineaFiscal.Campos[1], lineaFiscal.Campos[2]);
                         }
-                        // Counts payment lines in this document and is never reset, so documents
-                        // later in the same file continue from where the last one stopped.
+                        // Counts payment lines, and a presupuesto's discount lines, and is never
+                        // reset, so documents later in the same file continue from where the last
+                        // one stopped.
                         numFormaPago++;
 
                     }

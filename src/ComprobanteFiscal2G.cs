@@ -183,6 +183,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 	using System.Linq;
 	using ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G;
 	using hfl.argentina;
+	using Hasar_Funcs = hfl.argentina.Hasar_Funcs;
 	
 	public class DescuentoGeneralComprobante2G
 	{
@@ -353,12 +354,10 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 					}
 				}
 				
-				// The Estilo object is shared across the loop and bold is never reset. Once the
-				// first line or a "Vn:" line turns bold on, every later line is also bold.
-				if (e == 0)
-				{
-					Estilo.setNegrita(true);
-				}
+				// The Estilo object is shared across the loop, so it is reset for each line: the
+				// first line and "Vn:" lines are bold, and cambioEstilo sets double width.
+				Estilo.setNegrita(e == 0);
+				Estilo.setDobleAncho(false);
 				
 				if (this.Encabezados[e].Texto.StartsWith("Vn:"))
 				{
@@ -637,7 +636,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 								//Agrego el descuentos donde hay saldo o un item para no dar precios
 								//negativos.
 								this.Items[g].PrecioUnitario += this.Items[e].PrecioUnitario;
-								
+								break;
 							}
 						}
 						

@@ -25,7 +25,7 @@ namespace ImpresoraFiscal.Hasar._2G
             this.hasar.archivoRegistro("DLL_IFH2G.log");
             this.hasar.establecerTiempoDeEspera(30000);
             this.hasar.establecerTiempoDeEsperaLecturaEscritura(35000);
-            this.hasar.conectar("192.168.0.102");
+            this.hasar.conectar(Extensions.AppSettings.GetConfigParameter("DireccionIP1"));
             this.hasar.ConsultarConfiguracionRed();
             this.hasar.ConsultarDatosInicializacion();
             this.hasar.ObtenerVersionProtocolo();

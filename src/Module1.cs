@@ -1,7 +1,7 @@
 using System.Security.Principal;
 
 using DHAGeneral.Archivos;
-using hfl.argentina.HasarImpresoraFiscalRG3561;
+using static hfl.argentina.HasarImpresoraFiscalRG3561;
 
 namespace ImpresoraFiscal.Hasar._2G
 {

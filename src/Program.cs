@@ -283,9 +283,9 @@ namespace ImpresoraFiscal.Hasar._2G
             }
             catch (ArgumentException e)
             {
-                // ArgumentException and its subclasses end here without writing the output file
-                // and without exit code 1. If the failure came before the printer object was
-                // created, hasar is null and the inner catch absorbs the Cancelar failure.
+                // ArgumentException and its subclasses write their message, without the stack, to
+                // the output file and exit with code 1. If the failure came before the printer
+                // object was created, hasar is null and the inner catch absorbs the Cancelar failure.
                 try
                 {
                     hasar.Cancelar();
@@ -293,6 +293,7 @@ namespace ImpresoraFiscal.Hasar._2G
                 catch (Exception ex)
                 {
                 }
+                GrabaError(e, archivoError.FullName);
             }
             catch (Exception e)
             {

@@ -34,12 +34,11 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._1G
         }
 
         /// <summary>
-        /// Ordinal string compare: fields "1" to "10" count as header lines, "11" and above
-        /// (including "20") as footer lines.
+        /// Line numbers 1 to 10 are header lines, 11 and above (including 20) footer lines.
         /// </summary>
         public Boolean EsEncabezado
         {
-            get { return Campos[0] == "]" && Campos[1].CompareTo("11") < 0; }
+            get { return Campos[0] == "]" && Int32.Parse(Campos[1]) < 11; }
         }
 
         public Boolean EsEncabezadoVacio
@@ -51,7 +50,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._1G
 
         public Boolean EsPie
         {
-            get { return Campos[0] == "]" && !(Campos[1].CompareTo("11") < 0); }
+            get { return Campos[0] == "]" && !(Int32.Parse(Campos[1]) < 11); }
         }
 
         public Boolean EsPieVacio
