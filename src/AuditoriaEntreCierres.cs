@@ -66,7 +66,7 @@ namespace ImpresoraFiscal.Hasar._2G
             }
 
             Console.WriteLine(psi.FileName);
-            Process.Start(psi).WaitForExit();
+            using (Process proceso = Process.Start(psi)) proceso.WaitForExit();
             if (!Directory.Exists(@"H:\AFIP"))
                 Directory.CreateDirectory(@"H:\AFIP");
             // Overwrites the previous archive in the shared folder.
@@ -125,7 +125,7 @@ namespace ImpresoraFiscal.Hasar._2G
             }
             psi.UseShellExecute = false;
             Console.WriteLine(psi.FileName);
-            Process.Start(psi).WaitForExit();
+            using (Process proceso = Process.Start(psi)) proceso.WaitForExit();
             if (!Directory.Exists(@"H:\AFIP"))
                 Directory.CreateDirectory(@"H:\AFIP");
             

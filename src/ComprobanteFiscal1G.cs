@@ -105,6 +105,7 @@ namespace ImpresoraFiscal.Hasar._2G
                     String strNumeroTicket = strNumeroMaquina.Substring(2, 6);
                     var numeroTicket = Int32.Parse(strNumeroTicket);
                     TipoComprobanteCopia ticketOriginal = null;
+                    int comprobantesAntes = _comprobantesFiscal2G.Count;
 
                     try
                     {
@@ -129,10 +130,9 @@ namespace ImpresoraFiscal.Hasar._2G
                             }
                             MAESTROFISCAL.CerrarArchivo();
 
-                            // This test counts every document collected so far in the file, not
-                            // just reprints, so the fallback runs only when nothing has been added
-                            // yet.
-                            if (_comprobantesFiscal2G.Count == 0)
+                            // With no filled slot in the copy record, the original spooled file
+                            // is parsed instead, whatever documents the file held before.
+                            if (_comprobantesFiscal2G.Count == comprobantesAntes)
                             {
                                 String[] archivos = Directory.GetFiles(@"H:\CFISCAL\", "??" + numeroTicket.ToString("000000") + ".*");
                                 if (archivos.Length > 0)

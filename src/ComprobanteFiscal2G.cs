@@ -635,7 +635,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 								
 								//Agrego el descuentos donde hay saldo o un item para no dar precios
 								//negativos.
-								this.Items[g].PrecioUnitario += this.Items[e].PrecioUnitario;
+								this.Items[g].PrecioUnitario += this.Items[e].PrecioUnitario * this.Items[e].Cantidad / this.Items[g].Cantidad;
 								break;
 							}
 						}
@@ -688,11 +688,8 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 				TotalPagado += (x.PrecioUnitario * x.Cantidad);
 			}
 			
-			// Only the first SumaTotal item is printed. Any further SumaTotal items are never sent
-			// to the printer and never added to TotalPagado.
-			ItemComprobante2G sumaDescuento = this.Items.Where(x => x.Modo_Suma_Monto == hfl.argentina.HasarImpresoraFiscalRG3561.ModosDeMonto.SumaTotal).FirstOrDefault();
-			
-			if (sumaDescuento != null)
+			// Every SumaTotal item is printed and added to TotalPagado, in file order.
+			foreach (ItemComprobante2G sumaDescuento in this.Items.Where(x => x.Modo_Suma_Monto == hfl.argentina.HasarImpresoraFiscalRG3561.ModosDeMonto.SumaTotal))
 			{
 				sumaDescuento.GenerarDocumentoFiscal2G(hasar, EsFacturaCOmoRecibo);
 				TotalPagado += (sumaDescuento.PrecioUnitario * sumaDescuento.Cantidad);

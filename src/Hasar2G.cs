@@ -75,9 +75,10 @@ namespace ImpresoraFiscal.Hasar._2G
             }
             catch (Exception)
             {
-                // Any failure cancels the open document so the printer is not left mid-receipt;
-                // the exception is not rethrown, so callers never learn that it failed.
+                // Any failure cancels the open document so the printer is not left mid-receipt,
+                // then reaches the caller.
                 this.hasar.Cancelar();
+                throw;
             }
         }
     }

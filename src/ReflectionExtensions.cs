@@ -54,8 +54,8 @@ namespace ImpresoraFiscal.Hasar._2G
                     if (field != null)
                     {
                         newSource = field.GetValue(source);
-                        // A null intermediate value throws NullReferenceException here.
-                        type = newSource.GetType();
+                        // A null value leaves no type to look the next part up on.
+                        type = newSource?.GetType();
                         break;
                     }
                     type = type.BaseType;

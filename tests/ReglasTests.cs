@@ -54,6 +54,14 @@ namespace ImpresoraFiscal.Hasar._2G.Tests
         }
 
         [Fact]
+        public void SetPrivateField_PoneUnCampoQueValeNull()
+        {
+            HasarImpresoraFiscalRG3561 hasar = new HasarImpresoraFiscalRG3561();
+            hasar.SetPrivateField("registro", "DLL_IFH2G.log");
+            Assert.Equal("DLL_IFH2G.log", hasar.GetPrivateField("registro"));
+        }
+
+        [Fact]
         public void NumeroTiqueC_NumeroSimpleTomaElPdvDeLaImpresoraYElCompuestoElPropio()
         {
             using (Caja caja = new Caja())

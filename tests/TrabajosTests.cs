@@ -60,6 +60,15 @@ namespace ImpresoraFiscal.Hasar._2G.Tests
                 Assert.Equal("000100000001", caja.Registro("FISCAL01", 123, 12));
                 Assert.Equal("00100000001" + "00800000001" + new String(' ', 33), caja.Registro("FISCAL01C", 123, 55));
                 Assert.Equal("Tique 00000001", caja.Leer(Path.Combine(@"H:\CFISCAL\", "02000123.TXT")));
+
+                // Every item in total mode ('m') is printed, not only the first.
+                caja.Spool("1_000124.TXT", "@|T|C", "B|Aspirina|1.000|100.00|21.00|M", "B|Bonif 1|1.000|10.00|21.00|m",
+                    "B|Bonif 2|1.000|5.00|21.00|m", "D|Efectivo|85.00", "E", "]|20|<DEL>");
+                Assert.Equal(0, caja.Correr("1_000124.TXT", "salida.txt"));
+                papel = caja.Papel.Split('\n');
+                Assert.Contains(papel, x => x.StartsWith("Bonif 1 (Bonificacion)") && x.EndsWith("-10.00"));
+                Assert.Contains(papel, x => x.StartsWith("Bonif 2 (Bonificacion)") && x.EndsWith("-5.00"));
+                Assert.Contains(papel, x => x.StartsWith("TOTAL") && x.EndsWith("85.00"));
             }
         }
 
@@ -83,6 +92,13 @@ namespace ImpresoraFiscal.Hasar._2G.Tests
                 Assert.Contains(papel, x => x.StartsWith("Pagó:") && x.EndsWith("120.00"));
                 Assert.Equal(2, papel.Count(x => x.StartsWith("COPIA DE ReciboX Nro 0001-00000001")));
                 Assert.Equal("000100000001", caja.Registro("FISCAL01", 130, 12));
+
+                // The negative amount is taken once from the positive item's whole amount.
+                caja.Spool("1_000131.TXT", "Ç|x|C", "B|Cuota marzo|3.000|100.00|0.00|M", "B|Nota de credito|1.000|-30.00|0.00|M", "E", "]|20|<DEL>");
+                Assert.Equal(0, caja.Correr("1_000131.TXT", "salida.txt"));
+                papel = caja.Papel.Split('\n');
+                Assert.Contains(papel, x => x.StartsWith("Cuota marzo  3 x 90.00"));
+                Assert.Contains(papel, x => x.StartsWith("Pagó:") && x.EndsWith("270.00"));
             }
         }
 
@@ -95,7 +111,8 @@ namespace ImpresoraFiscal.Hasar._2G.Tests
                     "]|1|COMPROBANTE DE RECETA", "]|2|Farmacia", "]|3|Sucursal 1", "]|4|Tique {NROTIC}",
                     "H", "I|PAMI Afiliado 123456", "]|11|Receta/Matricula:0123456789012", "J",
                     "@|P|C", "B|Presupuestado|2.000|10.00|21.00|M", "T|Descuento especial|5.00|m", "D|Efectivo|15.00", "E", "]|20|<DEL>",
-                    "H", "I|Orden", "]|12|Codigo Autorizacion: 12345", "J" }).ToArray());
+                    "H", "I|Orden", "]|12|Codigo Autorizacion: 12345", "J",
+                    "H", "I|Orden", "]|13|Orden-Autor: 54321", "J" }).ToArray());
 
                 Assert.Equal(0, caja.Correr("1_000140.TXT", "salida.txt"));
 
@@ -106,6 +123,7 @@ namespace ImpresoraFiscal.Hasar._2G.Tests
                 Assert.Contains("Descuento especial".PadRight(25) + "5,00".PadLeft(10), papel);
                 Assert.Contains("Efectivo".PadRight(25) + "15,00".PadLeft(10), papel);
                 Assert.Contains("Codigo de barras ITF 012345", papel);
+                Assert.Contains("Codigo de barras ITF 054321", papel);
             }
         }
 
@@ -124,6 +142,11 @@ namespace ImpresoraFiscal.Hasar._2G.Tests
 
                 Assert.Equal(1, caja.Correr("1_000124.TXT", "salida.txt"));
                 Assert.StartsWith("Error: El comprobante numero: 124 no fue impreso por la impresora fiscal numero: 1 !", caja.Salida);
+
+                // A reprint after another document in the file is not dropped.
+                caja.Spool("1_000125.TXT", Tique.Concat(new[] { "R" }).ToArray());
+                Assert.Equal(1, caja.Correr("1_000125.TXT", "salida.txt"));
+                Assert.StartsWith("Error: El comprobante numero: 125 no fue impreso por la impresora fiscal numero: 1 !", caja.Salida);
             }
         }
 
@@ -254,6 +277,12 @@ namespace ImpresoraFiscal.Hasar._2G.Tests
                 Assert.Contains(papel, x => x.StartsWith("TOTAL") && x.EndsWith("110.46"));
                 Assert.Contains("Codigo de barras EAN13 779123456789", papel);
                 Assert.Contains("CerrarDocumento()", File.ReadAllText("DLL_IFH2G.log"));
+
+                // A printer that refuses the ticket: the failure reaches the caller.
+                caja.Impresora("InicioJornada=2020-01-01");
+                hasar2G = new Hasar2G();
+                hasar2G.Conectarse();
+                Assert.Contains("POS_DOCUMENT_BEYOND_FISCAL_DAY", Assert.Throws<Exception>(() => hasar2G.Tique()).Message);
             }
         }
 

@@ -158,9 +158,9 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
                 if (pieComprobante2G != null)
                 {
                     string text = pieComprobante2G.Texto;
-                    // Drops a fixed 20 characters, the length of "Codigo Autorizacion:"; with the
-                    // "-Autor:" form the cut point depends on what precedes it.
-                    text = text.Substring(20, text.Length - 20).Trim();
+                    // The code is what follows the label found, whatever precedes it.
+                    string etiqueta = text.Contains("Codigo Autorizacion:") ? "Codigo Autorizacion:" : "-Autor:";
+                    text = text.Substring(text.IndexOf(etiqueta) + etiqueta.Length).Trim();
                     Console.WriteLine("Codigo de barras: '" + text + "'");
                     long num2 = 0L;
                     if (long.TryParse(text, out num2) && num2 > 0L && num2 < 9999999999999L)
