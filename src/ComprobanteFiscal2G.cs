@@ -94,7 +94,7 @@ namespace ImpresoraFiscal.Hasar._2G
 									{
 										try
 										{
-											hasar.CopiarComprobante((hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante)902, this.NumeroComprobante);
+											hasar.CopiarComprobante(hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboX, this.NumeroComprobante);
 											imprimio = false;
 										}
 										catch
@@ -496,7 +496,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 		{
 			if (EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboA ||
 			    EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboB ||
-			    EsteComprobante.TipoDocumentoFiscal.TipoComprobante == (hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante)902)
+			    EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboX)
 			{
 				// Receipt types need a concept line before any payment is printed.
 				hasar.ImprimirConceptoRecibo("Recibo");
@@ -611,7 +611,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 			
 			bool EsFacturaCOmoRecibo = (EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboA ||
 			                            EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboB) ||
-            							EsteComprobante.TipoDocumentoFiscal.TipoComprobante == (hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante)902;
+            							EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboX;
 			
 			if (EsFacturaCOmoRecibo)
 			{
@@ -649,7 +649,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 				}
 			}
 			
-			if (EsteComprobante.TipoDocumentoFiscal.TipoComprobante == (hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante)910)
+			if (EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.DocumentoNoFiscalHomologado)
 			{
 				IList<EncabezadoComprobante2G> Encabezados = null;
 				
@@ -697,7 +697,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 			
 			if (EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboA ||
 			    EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboB ||
-			    EsteComprobante.TipoDocumentoFiscal.TipoComprobante == (hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante)902)
+			    EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboX)
 			{
 				// On receipt types the collected total is appended as a payment, after any
 				// payments already added. FormasDePago prints it later, in

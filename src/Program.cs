@@ -233,7 +233,7 @@ namespace ImpresoraFiscal.Hasar._2G
                         Comprobantes[0].AuditoriaEntreCierres.GenerarDocumentoFiscal2G(hasar, DireccionIp);
                     }
                     //AUEN
-                    else if (Comprobantes.Count > 0 && (int)Comprobantes[0].TipoDocumentoFiscal.TipoComprobante == 902)
+                    else if (Comprobantes.Count > 0 && Comprobantes[0].TipoDocumentoFiscal.TipoComprobante == HasarImpresoraFiscalRG3561.TiposComprobante.ReciboX)
                     {
                         // For type 902 only the first document is generated and its number saved.
                         // Every remaining document becomes one reprint request. Example: 3
