@@ -331,8 +331,7 @@ namespace ImpresoraFiscal.Hasar._2G
                             string duplicado = ultimaLinea.Substring(0, 15) + "     " + ultimaLinea.Substring(20);
                             System.Console.WriteLine(duplicado);
                             System.Console.WriteLine(lineaFiscal1G);
-                            var iguales = duplicado.Equals(lineaFiscal1G);
-                            if (iguales)
+                            if (duplicado.Equals(lineaFiscal1G))
                                 continue;
                         }
                         // Item de un ticket

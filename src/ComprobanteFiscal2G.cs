@@ -302,9 +302,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 			
 			if (encabezado != null)
 			{
-				int posicionInterna = encabezado.PosicionInterna;
-				
-				this.EncabezadosVacios.Add(new EncabezadoComprobante2G(string.Empty, posicionFiscal, posicionInterna));
+				this.EncabezadosVacios.Add(new EncabezadoComprobante2G(string.Empty, posicionFiscal, encabezado.PosicionInterna));
 			}
 		}
 					
@@ -406,10 +404,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 				
 				if (encabezado != null)
 				{
-					int PosicionInterna = encabezado.PosicionInterna;
-					hfl.argentina.HasarImpresoraFiscalRG3561.ZonasDeLineasDeUsuario IdentificadorZona = encabezado.Zona;
-	
-					hasar.ConfigurarZona(PosicionInterna, Atributos, string.Empty, hfl.argentina.HasarImpresoraFiscalRG3561.TiposDeEstacion.Ticket, IdentificadorZona);
+					hasar.ConfigurarZona(encabezado.PosicionInterna, Atributos, string.Empty, hfl.argentina.HasarImpresoraFiscalRG3561.TiposDeEstacion.Ticket, encabezado.Zona);
 				}
 			}
 		}
@@ -627,9 +622,9 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 						{
 							if (this.Items[g].PrecioUnitario > 0)
 							{
-								string Descripcion = this.Items[e].Descripcion + " $" + ((this.Items[e].PrecioUnitario * this.Items[e].Cantidad)).ToString ("###,##0.00");
+								string Descripcion = this.Items[e].Descripcion + " $" + (this.Items[e].PrecioUnitario * this.Items[e].Cantidad).ToString ("###,##0.00");
 								Descripcion += ", resta de " + this.Items[g].Descripcion;
-								Descripcion += " $" + ((this.Items[g].PrecioUnitario * this.Items[g].Cantidad)).ToString ("###,##0.00");
+								Descripcion += " $" + (this.Items[g].PrecioUnitario * this.Items[g].Cantidad).ToString ("###,##0.00");
 								
 								this.Items[g].DescripcionesItem.Add(Descripcion);
 								
@@ -671,9 +666,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 					// used if it has more than 3, otherwise the original's.
 					for (int c = 3; c < Encabezados.Count; c++)
 					{
-						EncabezadoComprobante2G Item = Encabezados[c];
-						
-						hasar.ImprimirTextoGenerico(Atributos, Item.Texto);
+						hasar.ImprimirTextoGenerico(Atributos, Encabezados[c].Texto);
 					}
 				}
 			}

@@ -18,13 +18,12 @@ namespace ImpresoraFiscal.Hasar._2G
         /// </summary>
         public static string ToStrCodTributo(TiposTributos codigo)
             {
-            string sCodNom = null;
             // The fallback is set before the switch so every path that leaves without a match
             // still returns text. Removing it would let unmatched codes return null.
-            sCodNom = "Tipo de tributo desconocido ! ...";
+            string sCodNom = "Tipo de tributo desconocido ! ...";
             // C# rejects two case labels with the same constant value. A new case for a member
             // that shares its underlying value with one already listed will not compile.
-            switch ((TiposTributos)codigo)
+            switch (codigo)
                 {
                 case TiposTributos.IngBrutos:
                     // Every text in this method ends in " ..." and is returned exactly as written.
@@ -83,10 +82,9 @@ namespace ImpresoraFiscal.Hasar._2G
         /// </summary>
         public static string ToStrCodComprob(TiposComprobante codigo)
             {
-            string sCodNom = null;
             // This fallback is the only text that is returned when no case below matches.
-            sCodNom = "Tipo de comprobante desconocido ! ...";
-            switch( (TiposComprobante)codigo )
+            string sCodNom = "Tipo de comprobante desconocido ! ...";
+            switch( codigo )
                 {
                 case TiposComprobante.CambioCategIVA:
                     sCodNom = "Cambio categorización IVA";
@@ -240,11 +238,10 @@ namespace ImpresoraFiscal.Hasar._2G
         /// </summary>
         public static string ToStrEstadosFiscales(EstadosFiscales codigo)
             {
-            string sCodNom = null;
             // This fallback wording differs from the text given to DocFiscalIdle. Callers
             // comparing strings can therefore still tell a listed code from an unlisted one.
-            sCodNom = "Estado Fiscal no identificable ! ...";
-            switch ((EstadosFiscales)codigo)
+            string sCodNom = "Estado Fiscal no identificable ! ...";
+            switch (codigo)
                 {
                 case EstadosFiscales.CTDCasiLlena:
                     sCodNom = "CTD casi llena";
@@ -316,11 +313,10 @@ namespace ImpresoraFiscal.Hasar._2G
         /// </summary>
         public static string ToStrCategIVA(TiposDeResponsabilidadesImpresor codigo)
             {
-            string sCodNom = null;
             // Unlike the other fallbacks, this one has no trailing " ...". Callers that match on
             // the fallback text must use this exact string.
-            sCodNom = "Categoría IVA del emisor desconocida !";
-            switch ((TiposDeResponsabilidadesImpresor)codigo)
+            string sCodNom = "Categoría IVA del emisor desconocida !";
+            switch (codigo)
                 {
                 case TiposDeResponsabilidadesImpresor.Monotributo:
                     sCodNom = "Monotributo";

@@ -477,15 +477,13 @@ namespace ImpresoraFiscal.Hasar._2G
                 {
 
                     // Outside sync mode no connection is opened. The address is written into the
-                    // private ipAddress of both the printer object and its CommandData. The reads
-                    // are only for the console line.
-                    var hasarIpAdress = hasar.GetPrivateField("ipAddress");
+                    // private ipAddress of both the printer object and its CommandData. The read
+                    // back is only for the console line.
                     hasar.SetPrivateField("ipAddress", IP);
-                    hasarIpAdress = hasar.GetPrivateField("ipAddress");
+                    var hasarIpAdress = hasar.GetPrivateField("ipAddress");
 
                     var commandData = hasar.GetPrivateField("CommandData");
                     commandData.SetPrivateField("ipAddress", IP);
-                    commandData = hasar.GetPrivateField("CommandData");
 
                     Console.WriteLine("hasar.IpAddress: " + hasarIpAdress);
                 }

@@ -15,8 +15,7 @@ namespace ImpresoraFiscal.Hasar._2G.Extensions
             // The config file is reopened on every call, so values written by SetConfigParameter
             // are seen without restarting.
             Configuration configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            DateTime lastWriteTime = File.GetLastWriteTime(configuration.FilePath);
-            return lastWriteTime;
+            return File.GetLastWriteTime(configuration.FilePath);
         }
 
         // Settings ------------------------------------------
@@ -28,8 +27,7 @@ namespace ImpresoraFiscal.Hasar._2G.Extensions
         public static bool ExistConfigParameter(string Variable)
         {
             Configuration configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            string text = configuration.AppSettings.Settings.AllKeys.FirstOrDefault((string x) => x == Variable);
-            return text != null;
+            return configuration.AppSettings.Settings.AllKeys.FirstOrDefault((string x) => x == Variable) != null;
         }
 
         /// <summary>
@@ -42,16 +40,13 @@ namespace ImpresoraFiscal.Hasar._2G.Extensions
             // Throws NullReferenceException when the key does not exist; check with
             // ExistConfigParameter first. Convert.ChangeType throws if the text does not convert
             // to T.
-            string text = configuration.AppSettings.Settings[Variable].Value;
-            T result = (T)Convert.ChangeType(text, typeof(T));
-            return result;
+            return (T)Convert.ChangeType(configuration.AppSettings.Settings[Variable].Value, typeof(T));
         }
 
         public static string GetConfigParameter(string Variable)
         {
             Configuration configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            string text = configuration.AppSettings.Settings[Variable].Value;
-            return text;
+            return configuration.AppSettings.Settings[Variable].Value;
         }
 
         /// <summary>

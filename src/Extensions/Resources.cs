@@ -19,8 +19,7 @@ namespace ImpresoraFiscal.Hasar._2G.Extensions
             Assembly executingAssembly = Assembly.GetExecutingAssembly();
             // Resource names are the namespace of Program followed by ".Resources." and the file
             // name, so Name must include the extension and match the casing.
-            string text = typeof(Program).Namespace + ".Resources.";
-            using (Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(text + Name))
+            using (Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(typeof(Program).Namespace + ".Resources." + Name))
             {
                 if (manifestResourceStream == null)
                 {

@@ -83,10 +83,9 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
             PieComprobante2G pieComprobante2G = this.Pies.FirstOrDefault((PieComprobante2G x) => x.PosicionFiscal == posicionFiscal);
             if (pieComprobante2G != null)
             {
-                int posicionInterna = pieComprobante2G.PosicionInterna;
                 // Only positions that already hold a pie are recorded, so LimpiarPies later erases
                 // just lines that were configured.
-                this.PiesVacios.Add(new PieComprobante2G("", posicionFiscal, posicionInterna));
+                this.PiesVacios.Add(new PieComprobante2G("", posicionFiscal, pieComprobante2G.PosicionInterna));
             }
         }
 
@@ -208,9 +207,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
                 PieComprobante2G pieComprobante2G = this.Pies.FirstOrDefault((PieComprobante2G x) => x.PosicionFiscal == this.PiesVacios[i].PosicionFiscal);
                 if (pieComprobante2G != null)
                 {
-                    int posicionInterna = pieComprobante2G.PosicionInterna;
-                    HasarImpresoraFiscalRG3561.ZonasDeLineasDeUsuario zonaDeLineaDeUsuario = pieComprobante2G.Zona;
-                    hasar.ConfigurarZona(posicionInterna, atributosDeTexto, "", HasarImpresoraFiscalRG3561.TiposDeEstacion.EstacionTicket, zonaDeLineaDeUsuario);
+                    hasar.ConfigurarZona(pieComprobante2G.PosicionInterna, atributosDeTexto, "", HasarImpresoraFiscalRG3561.TiposDeEstacion.EstacionTicket, pieComprobante2G.Zona);
                 }
             }
             // The barcode value is sent again with SinCodigo so the next document prints no
