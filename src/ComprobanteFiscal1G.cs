@@ -97,12 +97,12 @@ namespace ImpresoraFiscal.Hasar._2G
                 else if (lineaFiscal.EsReimpresion && _archivo != null)
                 {
                     // Esta es una reimpresion de un comprobante anterior, buscar el comprobante original.
-                    String strNumeroMaquina = _archivo.Name;
+                    String nombreArchivo = _archivo.Name;
                     // Machine number comes from the first character of the file name and the
                     // ticket number from characters 2 to 7, e.g. "1A000123.xxx" gives machine 1,
                     // ticket 123.
-                    Int32 numeroMaquina = Int32.Parse(strNumeroMaquina.Substring(0, 1));
-                    String strNumeroTicket = strNumeroMaquina.Substring(2, 6);
+                    Int32 numeroMaquina = Int32.Parse(nombreArchivo.Substring(0, 1));
+                    String strNumeroTicket = nombreArchivo.Substring(2, 6);
                     var numeroTicket = Int32.Parse(strNumeroTicket);
                     TipoComprobanteCopia ticketOriginal = null;
                     int comprobantesAntes = _comprobantesFiscal2G.Count;

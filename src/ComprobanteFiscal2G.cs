@@ -34,7 +34,7 @@ namespace ImpresoraFiscal.Hasar._2G
 			this.Pies = new PiesComprobante2G();
 		}
 		
-		public void GenerarDocumentoFiscal2G(hfl.argentina.HasarImpresoraFiscalRG3561 hasar, ComprobanteFiscal2G ComprobanteOrginal)
+		public void GenerarDocumentoFiscal2G(hfl.argentina.HasarImpresoraFiscalRG3561 hasar, ComprobanteFiscal2G ComprobanteOriginal)
 		{
 			
 			// A reprint copies a receipt that was already issued and prints nothing new. The
@@ -120,7 +120,7 @@ namespace ImpresoraFiscal.Hasar._2G
 			{
 				// Headers must be configured before the document is opened, because the zone lines
 				// are printed as part of the opening.
-				this.Encabezados.GenerarDocumentoFiscal2G(hasar, this, ComprobanteOrginal);
+				this.Encabezados.GenerarDocumentoFiscal2G(hasar, this, ComprobanteOriginal);
 				
 				this.TipoDocumentoFiscal.GenerarDocumentoFiscal2G(hasar);
 				
@@ -133,7 +133,7 @@ namespace ImpresoraFiscal.Hasar._2G
 					this.Pies.ImprimeAutorizacionEnCodigoBarras = true;
 				}
 				
-				this.Items.GenerarDocumentoFiscal2G(hasar, this, ComprobanteOrginal);
+				this.Items.GenerarDocumentoFiscal2G(hasar, this, ComprobanteOriginal);
 				
 				// This check runs after Items is generated, so it sees the list with negative
 				// recibo items already removed. Descriptions starting with IOMA set the same flag
@@ -161,7 +161,7 @@ namespace ImpresoraFiscal.Hasar._2G
 				hasar.CerrarDocumento();
 				
 				// The drawer opens only when there is no original receipt.
-				if (ComprobanteOrginal == null)
+				if (ComprobanteOriginal == null)
 				{
 					Console.WriteLine("Abriendo el cajon de dinero...");
 					hasar.AbrirCajonDinero();
@@ -306,7 +306,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 			}
 		}
 					
-		public void GenerarDocumentoFiscal2G(hfl.argentina.HasarImpresoraFiscalRG3561 hasar, ComprobanteFiscal2G EsteComprbante, ComprobanteFiscal2G ComprobanteOrginal)
+		public void GenerarDocumentoFiscal2G(hfl.argentina.HasarImpresoraFiscalRG3561 hasar, ComprobanteFiscal2G EsteComprobante, ComprobanteFiscal2G ComprobanteOriginal)
 		{
 			Hasar_Funcs.AtributosDeTexto Estilo = new Hasar_Funcs.AtributosDeTexto();
 			Estilo.setNegrita(false);
@@ -320,22 +320,22 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 			
 			for (var e = 0 ; e < this.Encabezados.Count ; e++)
 			{
-				if (this.Encabezados[e].Texto.Contains("{NROTIC}") && ComprobanteOrginal != null)
+				if (this.Encabezados[e].Texto.Contains("{NROTIC}") && ComprobanteOriginal != null)
 				{
-					if(ComprobanteOrginal.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.PresupuestoNoFiscalHomologado )
+					if(ComprobanteOriginal.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.PresupuestoNoFiscalHomologado )
 					{
-						this.Encabezados[e].Texto = this.Encabezados[e].Texto.Replace("{NROTIC}", ComprobanteOrginal.NumeroComprobante.ToString("PRESUPUESTO"));
+						this.Encabezados[e].Texto = this.Encabezados[e].Texto.Replace("{NROTIC}", ComprobanteOriginal.NumeroComprobante.ToString("PRESUPUESTO"));
 					}
 					else
 					{
-						this.Encabezados[e].Texto = this.Encabezados[e].Texto.Replace("{NROTIC}", ComprobanteOrginal.NumeroComprobante.ToString("00000000"));
+						this.Encabezados[e].Texto = this.Encabezados[e].Texto.Replace("{NROTIC}", ComprobanteOriginal.NumeroComprobante.ToString("00000000"));
 					}
 				}
 				else
 				{
 					// Header lines that contain the customer name or address are dropped,
 					// presumably because the document type prints those details itself.
-					if (!string.IsNullOrEmpty(EsteComprbante.TipoDocumentoFiscal.NombreCliente) && this.Encabezados[e].Texto.Contains(EsteComprbante.TipoDocumentoFiscal.NombreCliente))
+					if (!string.IsNullOrEmpty(EsteComprobante.TipoDocumentoFiscal.NombreCliente) && this.Encabezados[e].Texto.Contains(EsteComprobante.TipoDocumentoFiscal.NombreCliente))
 					{
 						this.Encabezados.RemoveAt(e);
 						// e steps back after a removal so the next header, which moves into this
@@ -344,7 +344,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 						continue;
 					}
 					
-					if (!string.IsNullOrEmpty(EsteComprbante.TipoDocumentoFiscal.DireccionCliente) && this.Encabezados[e].Texto.Contains(EsteComprbante.TipoDocumentoFiscal.DireccionCliente))
+					if (!string.IsNullOrEmpty(EsteComprobante.TipoDocumentoFiscal.DireccionCliente) && this.Encabezados[e].Texto.Contains(EsteComprobante.TipoDocumentoFiscal.DireccionCliente))
 					{
 						this.Encabezados.RemoveAt(e);
 						e--;
@@ -505,7 +505,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 	}
 	public class ItemComprobante2G
 	{
-		public bool ItemNoFical { get; set; }
+		public bool ItemNoFiscal { get; set; }
 		public IList<string> DescripcionesItem { get; set; }
 		public string Descripcion { get; set; }
 		public double Cantidad { get; set; }
@@ -532,7 +532,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 				hasar.ImprimirTextoFiscal(Atributos, x);
 			}
 			
-			if (this.ItemNoFical)
+			if (this.ItemNoFiscal)
 			{
 				hasar.ImprimirTextoGenerico(Atributos ,this.Descripcion);
 			}
@@ -574,7 +574,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 		
 		public void Add(string Descripcion)
 		{
-			this.Items.Add(new ItemComprobante2G{ ItemNoFical = true, Descripcion = Descripcion });
+			this.Items.Add(new ItemComprobante2G{ ItemNoFiscal = true, Descripcion = Descripcion });
 		}
 		
 		public void Add(string Descripcion, string sCantidad, string sAlicuotaIVA, string sPrecioUnitario, string sModo_Suma_Monto)
@@ -600,15 +600,15 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 			this._itemDescripciones = new List<string>();
 		}
 		
-		public void GenerarDocumentoFiscal2G(hfl.argentina.HasarImpresoraFiscalRG3561 hasar, ComprobanteFiscal2G EsteComprobante, ComprobanteFiscal2G ComprobanteOrginal)
+		public void GenerarDocumentoFiscal2G(hfl.argentina.HasarImpresoraFiscalRG3561 hasar, ComprobanteFiscal2G EsteComprobante, ComprobanteFiscal2G ComprobanteOriginal)
 		{
 			double TotalPagado = 0;
 			
-			bool EsFacturaCOmoRecibo = (EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboA ||
+			bool EsFacturaComoRecibo = (EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboA ||
 			                            EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboB) ||
             							EsteComprobante.TipoDocumentoFiscal.TipoComprobante == hfl.argentina.HasarImpresoraFiscalRG3561.TiposComprobante.ReciboX;
 			
-			if (EsFacturaCOmoRecibo)
+			if (EsFacturaComoRecibo)
 			{
 				//En un recibo no se pueden poner precios negativos, asi que resto los neg y positivos
 				double precioNeg = 0;
@@ -652,9 +652,9 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 				{
 					Encabezados = EsteComprobante.Encabezados.Encabezados;
 				}
-				else if (ComprobanteOrginal != null && ComprobanteOrginal.Encabezados.Encabezados.Count > 3)
+				else if (ComprobanteOriginal != null && ComprobanteOriginal.Encabezados.Encabezados.Count > 3)
 				{
-					Encabezados = ComprobanteOrginal.Encabezados.Encabezados;
+					Encabezados = ComprobanteOriginal.Encabezados.Encabezados;
 				}
 				
 				if (Encabezados != null)
@@ -675,7 +675,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 			// print last.
 			foreach (ItemComprobante2G x in this.Items.Where(x => x.Modo_Suma_Monto != hfl.argentina.HasarImpresoraFiscalRG3561.ModosDeMonto.SumaTotal))
 			{
-				x.GenerarDocumentoFiscal2G(hasar, EsFacturaCOmoRecibo);
+				x.GenerarDocumentoFiscal2G(hasar, EsFacturaComoRecibo);
 				// TotalPagado uses the unit prices after the negative folding above, so on
 				// receipts it adds up what was actually printed.
 				TotalPagado += (x.PrecioUnitario * x.Cantidad);
@@ -684,7 +684,7 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 			// Every SumaTotal item is printed and added to TotalPagado, in file order.
 			foreach (ItemComprobante2G sumaDescuento in this.Items.Where(x => x.Modo_Suma_Monto == hfl.argentina.HasarImpresoraFiscalRG3561.ModosDeMonto.SumaTotal))
 			{
-				sumaDescuento.GenerarDocumentoFiscal2G(hasar, EsFacturaCOmoRecibo);
+				sumaDescuento.GenerarDocumentoFiscal2G(hasar, EsFacturaComoRecibo);
 				TotalPagado += (sumaDescuento.PrecioUnitario * sumaDescuento.Cantidad);
 			}
 			

@@ -167,7 +167,7 @@ namespace ImpresoraFiscal.Hasar._2G
                 if (TicC == "0")
                 {
                     //Imprimir un comprobante de control, para saber el número de PDV y el próximo número de TIC
-                    byte[] Recurso = Extensions.Resources.getStreamResoure("TIQUEC.JHA");
+                    byte[] Recurso = Extensions.Resources.getStreamResource("TIQUEC.JHA");
                     Comprobante = new ComprobanteFiscal1G(Recurso);
                     Comprobantes = Comprobante.ObtenerComprobantesFiscal2G();
                     Comprobantes[0].GenerarDocumentoFiscal2G(hasar, null);
@@ -205,7 +205,7 @@ namespace ImpresoraFiscal.Hasar._2G
                 // An empty receipt file prints nothing and leaves the output file untouched.
                 if (Comprobantes.Count > 0)
                 {
-                    ComprobanteFiscal2G TraceOuput = null;
+                    ComprobanteFiscal2G ComprobanteOriginal = null;
 
                     //Acciones especiales de la impresora fiscal. Comunes a todas las impresoras fiscales
 
@@ -238,7 +238,7 @@ namespace ImpresoraFiscal.Hasar._2G
                         // For type 902 only the first document is generated and its number saved.
                         // Every remaining document becomes one reprint request. Example: 3
                         // documents give 1 print and 2 reprints.
-                        Comprobantes[0].GenerarDocumentoFiscal2G(hasar, TraceOuput);
+                        Comprobantes[0].GenerarDocumentoFiscal2G(hasar, ComprobanteOriginal);
                         GrabarNumeroComprobante(NumeroFiscal, NumeroFMS, NumeroPos, Comprobantes[0].NumeroComprobante);
 
                         for (int i = Comprobantes.Count - 1, j = 0; j < i; j++)
@@ -256,13 +256,13 @@ namespace ImpresoraFiscal.Hasar._2G
 
                             //Manejar cada comprobante.
                             //Grabar el número de comprobante custodiado por la impresora fiscal en los registros del archivo.
-                            docFiscal.GenerarDocumentoFiscal2G(hasar, TraceOuput);
+                            docFiscal.GenerarDocumentoFiscal2G(hasar, ComprobanteOriginal);
                             Console.WriteLine("Salio de la generacion del documento.");
                             // Only the first non-reprint document's number goes into the main
                             // record. That document is then passed to every later one.
-                            if (TraceOuput == null && !docFiscal.EsReimpresion)
+                            if (ComprobanteOriginal == null && !docFiscal.EsReimpresion)
                             {
-                                TraceOuput = docFiscal;
+                                ComprobanteOriginal = docFiscal;
                                 GrabarNumeroComprobante(NumeroFiscal, NumeroFMS, NumeroPos, docFiscal.NumeroComprobante);
                                 Console.WriteLine("Salio de GrabarNumeroComprobante.");
                             }
@@ -480,12 +480,12 @@ namespace ImpresoraFiscal.Hasar._2G
                     // private ipAddress of both the printer object and its CommandData. The read
                     // back is only for the console line.
                     hasar.SetPrivateField("ipAddress", IP);
-                    var hasarIpAdress = hasar.GetPrivateField("ipAddress");
+                    var hasarIpAddress = hasar.GetPrivateField("ipAddress");
 
                     var commandData = hasar.GetPrivateField("CommandData");
                     commandData.SetPrivateField("ipAddress", IP);
 
-                    Console.WriteLine("hasar.IpAddress: " + hasarIpAdress);
+                    Console.WriteLine("hasar.IpAddress: " + hasarIpAddress);
                 }
 
 

@@ -14,7 +14,7 @@ namespace ImpresoraFiscal.Hasar._2G.Extensions
         /// </summary>
         /// <param name="Name">Archivo que se desea obtener los bytes</param>
         /// <returns></returns>
-        public static byte[] getStreamResoure(string Name)
+        public static byte[] getStreamResource(string Name)
         {
             Assembly executingAssembly = Assembly.GetExecutingAssembly();
             // Resource names are the namespace of Program followed by ".Resources." and the file
@@ -25,12 +25,12 @@ namespace ImpresoraFiscal.Hasar._2G.Extensions
                 {
                     throw new ArgumentException("No resource with name " + Name);
                 }
-                int num = (int)manifestResourceStream.Length;
-                byte[] array = new byte[num];
+                int longitud = (int)manifestResourceStream.Length;
+                byte[] contenido = new byte[longitud];
                 // A single Read may return fewer bytes than requested; the result is not checked,
                 // so the tail of the array could stay zero.
-                manifestResourceStream.Read(array, 0, num);
-                return array;
+                manifestResourceStream.Read(contenido, 0, longitud);
+                return contenido;
             }
         }
     }

@@ -37,11 +37,11 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
 
         public void Add(string Pie, string PosicionFiscal)
         {
-            int num = 0;
+            int posicionFiscal = 0;
             // A non-numeric position parses to 0, so every such pie shares fiscal position 0 and
             // overwrites the previous one.
-            int.TryParse(PosicionFiscal, out num);
-            this.Add(Pie, num);
+            int.TryParse(PosicionFiscal, out posicionFiscal);
+            this.Add(Pie, posicionFiscal);
         }
 
         /// <summary>
@@ -123,24 +123,24 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
                 {
                     if (this.Pies.Any((PieComprobante2G x) => x.Texto.Contains("Receta/Matricula:")))
                     {
-                        string s = this.Pies.First((PieComprobante2G x) => x.Texto.Contains("Receta/Matricula:")).Texto;
+                        string receta = this.Pies.First((PieComprobante2G x) => x.Texto.Contains("Receta/Matricula:")).Texto;
                         // Takes 13 characters after the 17-character label; a leading "00" means
                         // an extra separator, so the read shifts one character. Text shorter than
                         // 30 or 31 characters throws.
-                        s = s.Substring(17, 13);
-                        if (s.StartsWith("00"))
+                        receta = receta.Substring(17, 13);
+                        if (receta.StartsWith("00"))
                         {
-                            s = this.Pies.First((PieComprobante2G x) => x.Texto.Contains("Receta/Matricula:")).Texto;
-                            s = s.Substring(18, 13);
+                            receta = this.Pies.First((PieComprobante2G x) => x.Texto.Contains("Receta/Matricula:")).Texto;
+                            receta = receta.Substring(18, 13);
                         }
-                        long num = 0L;
+                        long numeroReceta = 0L;
                         // EAN13 is sent only for values up to 12 digits; the method returns here
                         // even when nothing parses, so the authorization barcode is never tried
                         // for PAMI prescriptions.
-                        if (long.TryParse(s, out num) && num > 0L && num < 999999999999L)
+                        if (long.TryParse(receta, out numeroReceta) && numeroReceta > 0L && numeroReceta < 999999999999L)
                         {
-                            hasar.CargarCodigoBarras(HasarImpresoraFiscalRG3561.TiposDeCodigoDeBarras.EAN13, num.ToString());
-                            this.ImprimioCodigoBarras = num.ToString();
+                            hasar.CargarCodigoBarras(HasarImpresoraFiscalRG3561.TiposDeCodigoDeBarras.EAN13, numeroReceta.ToString());
+                            this.ImprimioCodigoBarras = numeroReceta.ToString();
                         }
                         return;
                     }
@@ -156,20 +156,20 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
                 }
                 if (pieComprobante2G != null)
                 {
-                    string text = pieComprobante2G.Texto;
+                    string autorizacion = pieComprobante2G.Texto;
                     // The code is what follows the label found, whatever precedes it.
-                    string etiqueta = text.Contains("Codigo Autorizacion:") ? "Codigo Autorizacion:" : "-Autor:";
-                    text = text.Substring(text.IndexOf(etiqueta) + etiqueta.Length).Trim();
-                    Console.WriteLine("Codigo de barras: '" + text + "'");
-                    long num2 = 0L;
-                    if (long.TryParse(text, out num2) && num2 > 0L && num2 < 9999999999999L)
+                    string etiqueta = autorizacion.Contains("Codigo Autorizacion:") ? "Codigo Autorizacion:" : "-Autor:";
+                    autorizacion = autorizacion.Substring(autorizacion.IndexOf(etiqueta) + etiqueta.Length).Trim();
+                    Console.WriteLine("Codigo de barras: '" + autorizacion + "'");
+                    long numeroAutorizacion = 0L;
+                    if (long.TryParse(autorizacion, out numeroAutorizacion) && numeroAutorizacion > 0L && numeroAutorizacion < 9999999999999L)
                     {
-                        Console.WriteLine("Codigo de barras: '" + num2.ToString() + "'");
+                        Console.WriteLine("Codigo de barras: '" + numeroAutorizacion.ToString() + "'");
                         // ITF encodes digit pairs, so an odd-length number gets a leading zero:
                         // 12345 is sent as 012345.
-                        string text2 = num2.ToString().Length % 2 == 0 ? num2.ToString() : ("0" + num2.ToString());
-                        hasar.CargarCodigoBarras(HasarImpresoraFiscalRG3561.TiposDeCodigoDeBarras.ITF, text2);
-                        this.ImprimioCodigoBarras = text2;
+                        string codigoITF = numeroAutorizacion.ToString().Length % 2 == 0 ? numeroAutorizacion.ToString() : ("0" + numeroAutorizacion.ToString());
+                        hasar.CargarCodigoBarras(HasarImpresoraFiscalRG3561.TiposDeCodigoDeBarras.ITF, codigoITF);
+                        this.ImprimioCodigoBarras = codigoITF;
                     }
                 }
             }

@@ -68,16 +68,16 @@ namespace ImpresoraFiscal.Hasar._2G.ComprobanteFiscal._2G
             }
             else if (this.TipoComprobante == HasarImpresoraFiscalRG3561.TiposComprobante.TiqueNotaCreditoB || this.TipoComprobante == HasarImpresoraFiscalRG3561.TiposComprobante.TiqueNotaCreditoA)
             {
-                HasarImpresoraFiscalRG3561.RespuestaConsultarDatosInicializacion respuestaConsultarDatosInicializacion2 = hasar.ConsultarDatosInicializacion();
-                if (respuestaConsultarDatosInicializacion2.getResponsabilidadIVA() == HasarImpresoraFiscalRG3561.TiposDeResponsabilidadesImpresor.ResponsableExento || respuestaConsultarDatosInicializacion2.getResponsabilidadIVA() == HasarImpresoraFiscalRG3561.TiposDeResponsabilidadesImpresor.Monotributo)
+                HasarImpresoraFiscalRG3561.RespuestaConsultarDatosInicializacion respuestaConsultarDatosInicializacion = hasar.ConsultarDatosInicializacion();
+                if (respuestaConsultarDatosInicializacion.getResponsabilidadIVA() == HasarImpresoraFiscalRG3561.TiposDeResponsabilidadesImpresor.ResponsableExento || respuestaConsultarDatosInicializacion.getResponsabilidadIVA() == HasarImpresoraFiscalRG3561.TiposDeResponsabilidadesImpresor.Monotributo)
                 {
                     this.TipoComprobante = HasarImpresoraFiscalRG3561.TiposComprobante.TiqueNotaCredito;
                 }
             }
             else if (this.TipoComprobante == HasarImpresoraFiscalRG3561.TiposComprobante.TiqueNotaDebitoB || this.TipoComprobante == HasarImpresoraFiscalRG3561.TiposComprobante.TiqueNotaDebitoA)
             {
-                HasarImpresoraFiscalRG3561.RespuestaConsultarDatosInicializacion respuestaConsultarDatosInicializacion3 = hasar.ConsultarDatosInicializacion();
-                if (respuestaConsultarDatosInicializacion3.getResponsabilidadIVA() == HasarImpresoraFiscalRG3561.TiposDeResponsabilidadesImpresor.ResponsableExento || respuestaConsultarDatosInicializacion3.getResponsabilidadIVA() == HasarImpresoraFiscalRG3561.TiposDeResponsabilidadesImpresor.Monotributo)
+                HasarImpresoraFiscalRG3561.RespuestaConsultarDatosInicializacion respuestaConsultarDatosInicializacion = hasar.ConsultarDatosInicializacion();
+                if (respuestaConsultarDatosInicializacion.getResponsabilidadIVA() == HasarImpresoraFiscalRG3561.TiposDeResponsabilidadesImpresor.ResponsableExento || respuestaConsultarDatosInicializacion.getResponsabilidadIVA() == HasarImpresoraFiscalRG3561.TiposDeResponsabilidadesImpresor.Monotributo)
                 {
                     this.TipoComprobante = HasarImpresoraFiscalRG3561.TiposComprobante.Tique;
                 }
