@@ -228,10 +228,6 @@ namespace ImpresoraFiscal.Hasar._2G
                     {
                         Comprobantes[0].AuditoriaEntreCierres.GenerarDocumentoFiscal2G(hasar, DireccionIp);
                     }
-                    else if (Comprobantes.Count > 0 && Comprobantes[0].EsAuditoriaEntreCierres)
-                    {
-                        Comprobantes[0].AuditoriaEntreCierres.GenerarDocumentoFiscal2G(hasar, DireccionIp);
-                    }
                     //AUEN
                     else if (Comprobantes.Count > 0 && Comprobantes[0].TipoDocumentoFiscal.TipoComprobante == HasarImpresoraFiscalRG3561.TiposComprobante.ReciboX)
                     {
